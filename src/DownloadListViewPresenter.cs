@@ -14,6 +14,7 @@ using Mam.Entity;
 using Mam.Server;
 using MamClient2.Infrastructure.Interface;
 using MamClient2.DownloadStation;
+using MamClient2.DownloadStation.Properties;
 
 namespace MamClient2.DownloadStation
 {

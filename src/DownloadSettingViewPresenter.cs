@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MamClient2.CatalogueAuditPart;
-using MamClient2.CatalogueAuditPart.Event;
 using Microsoft.Practices.CompositeUI.SmartParts;
-using Microsoft.Practices.CompositeUI.UIElements;
-using Mam.Gui.Client.Part;
-using Mam.Gui.Client.Part.Event;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI;
 using Mam.Server;
@@ -13,14 +9,10 @@ using MamClient2.PlayerPart;
 using Mam.Entity;
 using Microsoft.Practices.ObjectBuilder;
 using MamClient2.SearchFilterLib;
-using MamClient2.Common;
-using Mam.Gui.Common;
 using MamClient2.Infrastructure.Interface;
 using MamClient2.Infrastructure.Interface.Constants;
 using Microsoft.Practices.CompositeUI.Commands;
 using PlayerPart;
-using MamClient2.NetCatalogPart;
-using MamClient2.NetCatalogPart.Event;
 
 
 namespace MamClient2.DownloadStation

@@ -5,8 +5,6 @@ using Microsoft.Practices.CompositeUI.SmartParts;
 using Mam;
 using Mam.Entity;
 using VSEncode;
-using VSEncode.Dec;
-using VSEncode.Param;
 using VSEncode.UILib;
 
 namespace MamClient2.DownloadStation

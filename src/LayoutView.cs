@@ -8,7 +8,6 @@ using Microsoft.Practices.CompositeUI.WinForms;
 using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.CompositeUI;
-using Microsoft.Practices.CompositeUI.UIElements;
 using SandDockThemeLib;
 using MamClient2.Infrastructure.Interface;
 using DevExpress.XtraEditors;

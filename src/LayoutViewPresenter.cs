@@ -6,6 +6,8 @@ using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.EventBroker;
 
 using MamClient2.Infrastructure.Interface;
+using MamClient2.DownloadStation.Properties;
+using Mam;
 
 using SrvModel = Mam.Server;
 using Entity = Mam.Entity;
@@ -222,19 +224,19 @@ namespace MamClient2.DownloadStation
             catch (Exception e)
             {
                 if (state != null)
-                    _downloadSvc.DownloadMatService.Stop(state, WorkState.Damage);
+                    _downloadSvc.DownloadMatService.Stop(state, WorkState.Fail);
                 dsItem.ErrorDownload(e.Message);
                 mainFile = null;
                 return;
             }
-            if (dsItem.LocalState == ClientDownloadItem.State.Cancelled)
+            if (dsItem.LocalState == LocalDownloadState.None)
             {
-                _downloadSvc.DownloadMatService.Stop(state, WorkState.Damage);
+                _downloadSvc.DownloadMatService.Stop(state, WorkState.Fail);
                 _downloadSvc.DownloadMgr.RemoveDownloadItem(dsItem.Id);
                 dsItem.CancelDownload();
                 return;
             }
-            _downloadSvc.DownloadMatService.Stop(state, WorkState.Completed);
+            _downloadSvc.DownloadMatService.Stop(state, WorkState.Success);
             _downloadSvc.DownloadMgr.RemoveDownloadItem(dsItem.Id);
             dsItem.CancelDownload();
         }

@@ -2,7 +2,6 @@ using Microsoft.Practices.CompositeUI;
 
 using MamClient2.Infrastructure.Interface;
 using Microsoft.Practices.ObjectBuilder;
-using MamClient2.Interface;
 using Mam;
 using MamClient2.DownloadStation.Properties;
 namespace MamClient2.DownloadStation

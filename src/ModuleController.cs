@@ -1,16 +1,12 @@
 using System;
 using Microsoft.Practices.CompositeUI;
-using Mam.Gui.Client.Part;
 using MamClient2.CatalogueAuditPart;
 using MamClient2.Infrastructure.Interface;
 using Microsoft.Practices.CompositeUI.Commands;
-using Microsoft.Practices.CompositeUI.UIElements;
 using System.Windows.Forms;
 using Microsoft.Practices.CompositeUI.Services;
 using Mam.Server;
 using Microsoft.Practices.CompositeUI.EventBroker;
-using Mam.Gui.Client.Part.Event;
-using MamClient2.CatalogueAuditPart.Event;
 using PlayerPart;
 using MamClient2.PlayerPart;
 using Mam.Entity;
@@ -18,10 +14,6 @@ using DevExpress.XtraEditors;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using MamClient2.SearchFilterLib;
 using MamClient2.Infrastructure.Interface.Constants;
-using MamClient2.NetCatalogPart;
-using ServerClientShareLib;
-using MamClient2.NetCatalogPart.Event;
-using MamClient2.Common;
 
 namespace MamClient2.DownloadStation
 {

@@ -1,3 +1,5 @@
+using MamClient2.DownloadStation.Properties;
+
 namespace MamClient2.DownloadStation
 {
     partial class MultiDownloadPlayerView

@@ -4,18 +4,12 @@ using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using Mam.Gui.Client.Part;
-using Mam.Gui.Client.Part.Event;
-using Microsoft.Practices.CompositeUI.UIElements;
 using MamClient2.Infrastructure.Interface;
 using Mam.Entity;
 using Microsoft.Practices.CompositeUI.Services;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI;
 using PlayerPart;
-using MamClient2.NetCatalogPart.Event;
-using MamClient2.Common;
-using MamClient2.CatalogueAuditPart.Event;
 
 namespace MamClient2.DownloadStation
 {

@@ -1,9 +1,5 @@
 using MamClient2.CatalogueAuditPart;
-using MamClient2.CatalogueAuditPart.Event;
 using Microsoft.Practices.CompositeUI.SmartParts;
-using Microsoft.Practices.CompositeUI.UIElements;
-using Mam.Gui.Client.Part;
-using Mam.Gui.Client.Part.Event;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI;
 using Mam.Server;
@@ -11,11 +7,8 @@ using MamClient2.PlayerPart;
 using Mam.Entity;
 using Microsoft.Practices.ObjectBuilder;
 using MamClient2.SearchFilterLib;
-using MamClient2.Common;
 using MamClient2.Infrastructure.Interface;
 using Microsoft.Practices.CompositeUI.Commands;
-using MamClient2.NetCatalogPart;
-using MamClient2.NetCatalogPart.Event;
 using MamClient2.Infrastructure.Interface.Constants;
 
 namespace MamClient2.DownloadStation

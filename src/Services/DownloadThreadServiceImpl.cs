@@ -140,9 +140,9 @@ namespace MamClient2.DownloadStation.Services
                 _itemProvider.ItemUpdated(item.Id);
                 return;
             }
-            // The loop broke early because of shutdown or because the item was set back to Wait,
+            // The loop broke early because of shutdown or because the item was set back to None,
             // so the partial file is deleted and the session is ended as failed.
-            if (_exit || item.LocalState == LocalDownloadState.Wait)
+            if (_exit || item.LocalState == LocalDownloadState.None)
             {
                 File.Delete(localFile);
                 _downloadMatService.Stop(sessionId, WorkState.Fail);
@@ -221,7 +221,7 @@ namespace MamClient2.DownloadStation.Services
 
                     // The check comes after each block, so a cancel or shutdown takes effect
                     // within one block read.
-                    if (_exit || item.LocalState == LocalDownloadState.Wait)
+                    if (_exit || item.LocalState == LocalDownloadState.None)
                     {
                         break;
                     }
