@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 using DevExpress.XtraEditors;
@@ -109,28 +110,12 @@ namespace MamClient2.DownloadStation
 
         public IList<MamUser> SelectedUsers
         {
-            get
-            {
-                List<MamUser> result = new List<MamUser>();
-                foreach (MamUser user in lstUsers.CheckedItems)
-                {
-                    result.Add(user);
-                }
-                return result;
-            }
+            get { return lstUsers.CheckedItems.Cast<MamUser>().ToList(); }
         }
 
         public IList<MamRole> SelectedRoles
         {
-            get
-            {
-                List<MamRole> result = new List<MamRole>();
-                foreach (MamRole role in lstRoles.CheckedItems)
-                {
-                    result.Add(role);
-                }
-                return result;
-            }
+            get { return lstRoles.CheckedItems.Cast<MamRole>().ToList(); }
         }
 
         private void btnBrowse_Click(object sender, EventArgs e)
