@@ -181,6 +181,7 @@ namespace MamClient2.Tests
             Shell.Close();
             Shell.Dispose();
             Pump();
+            Directory.Delete(Folder, true);
         }
 
         private class RecordingMessageBox : IMessageBoxService

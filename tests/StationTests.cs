@@ -57,18 +57,16 @@ namespace MamClient2.Tests
         [Fact]
         public void Layout_SavedAtClosing_ComesBackAtTheNextStart()
         {
-            string saved;
-            string stateFolder;
-            using (Station station = new Station())
+            using (Station first = new Station())
             {
-                TabControl tabs = Station.Find<TabControl>(station.Shell).First(t => t.TabPages.Cast<TabPage>().Any(p => p.Text == "编目"));
+                TabControl tabs = Station.Find<TabControl>(first.Shell).First(t => t.TabPages.Cast<TabPage>().Any(p => p.Text == "编目"));
                 tabs.SelectedIndex = 0;
-                saved = Station.Find<LayoutView>(station.Shell).Single().SandDockMgr.GetLayout();
-                stateFolder = Path.Combine(station.Folder, "state");
-            }
-            using (Station station = new Station(stateFolder: stateFolder))
-            {
-                Assert.Equal(saved, Station.Find<LayoutView>(station.Shell).Single().SandDockMgr.GetLayout());
+                string saved = Station.Find<LayoutView>(first.Shell).Single().SandDockMgr.GetLayout();
+                first.Shell.Close();
+                using (Station station = new Station(stateFolder: Path.Combine(first.Folder, "state")))
+                {
+                    Assert.Equal(saved, Station.Find<LayoutView>(station.Shell).Single().SandDockMgr.GetLayout());
+                }
             }
         }
 
@@ -250,7 +248,21 @@ namespace MamClient2.Tests
         {
             using (Station station = new Station())
             {
+                station.Add("AddTodownload", 2);
+                station.Execute("EnableAllDownloadItem");
+                WaitDone(station, 1);
+                station.SelectAllItems();
+                station.Execute("RemoveDownloadItem");
+                Assert.Empty(station.List.AllItems);
+                Assert.Empty(station.Errors);
+
                 station.WorkItem.Services.Get<IDownloadThreadService>().Stop();
+                ClientDownloadItem own = station.Add("AddTodownload", 2).Single();
+                station.SelectAllItems();
+                station.Execute("RemoveDownloadItem");
+                Assert.Empty(station.List.AllItems);
+                Assert.Null(DownloadManager.Find(own.Id));
+
                 station.SelectMats(1);
                 station.Execute("AddTodownload", Station.Settings(view => Station.Find<CheckedListBox>(view).First().SetItemChecked(1, true)));
                 ClientDownloadItem shared = station.List.AllItems.Single();
@@ -260,16 +272,12 @@ namespace MamClient2.Tests
                 Assert.Empty(station.List.AllItems);
                 Assert.Null(DownloadManager.Find(shared.Id));
 
-                ClientDownloadItem own = station.Add("AddTodownload", 2).Single();
-                new DownloadManager(Station.Data, 1).DeleteDownloadItem(own.Id);
+                station.Execute("AddTodownload", Station.Settings(view => Station.Find<CheckedListBox>(view).First().SetItemChecked(1, true)));
+                new DownloadManager(Station.Data, 2).DeleteDownloadItem(station.List.AllItems.Single().Id);
                 station.SelectAllItems();
-                station.Execute("RemoveDownloadItem");
+                station.Execute("DeleteDownloadItem");
                 Assert.Single(station.Errors);
-                ClientDownloadItem again = station.Add("AddTodownload", 2).Single(i => i.Id != own.Id);
-                station.SelectAllItems();
-                station.Execute("RemoveDownloadItem");
-                Assert.DoesNotContain(again, station.List.AllItems);
-                Assert.Null(DownloadManager.Find(again.Id));
+                Assert.Single(station.List.AllItems);
             }
         }
 
@@ -340,23 +348,22 @@ namespace MamClient2.Tests
         [Fact]
         public void Restart_BringsTheListBack_WithoutDoneItemsPastTheAutoClearDays()
         {
-            string stateFolder;
-            using (Station station = new Station())
+            using (Station first = new Station())
             {
-                station.Add("AddTodownload", 1);
-                station.Add("AddTodownload", 3);
-                station.Execute("EnableAllDownloadItem");
-                WaitDone(station, 2);
-                station.Add("AddTodownload", 2);
+                first.Add("AddTodownload", 1);
+                first.Add("AddTodownload", 3);
+                first.Execute("EnableAllDownloadItem");
+                WaitDone(first, 2);
+                first.Add("AddTodownload", 2);
                 FieldInfo doneTime = typeof(ClientDownloadItem).GetField("_doneTime", BindingFlags.NonPublic | BindingFlags.Instance);
-                doneTime.SetValue(station.List.AllItems.Single(i => i.MatId == 1), DateTime.Now.AddDays(-8));
-                stateFolder = Path.Combine(station.Folder, "state");
-            }
-            using (Station station = new Station(stateFolder: stateFolder))
-            {
-                List<ClientDownloadItem> items = station.List.AllItems;
-                Assert.Equal(new[] { 2, 3 }, items.Select(i => i.MatId).OrderBy(i => i));
-                Assert.Equal(LocalDownloadState.Done, items.Single(i => i.MatId == 3).LocalState);
+                doneTime.SetValue(first.List.AllItems.Single(i => i.MatId == 1), DateTime.Now.AddDays(-8));
+                first.Shell.Close();
+                using (Station station = new Station(stateFolder: Path.Combine(first.Folder, "state")))
+                {
+                    List<ClientDownloadItem> items = station.List.AllItems;
+                    Assert.Equal(new[] { 2, 3 }, items.Select(i => i.MatId).OrderBy(i => i));
+                    Assert.Equal(LocalDownloadState.Done, items.Single(i => i.MatId == 3).LocalState);
+                }
             }
         }
 

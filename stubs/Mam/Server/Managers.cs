@@ -175,11 +175,16 @@ namespace MamServerHost
             }
         }
 
+        // Takes this user off the item; an item that is already gone has nobody left to take off.
         public void RemoveDownloadItem(int id)
         {
             lock (Sync)
             {
-                DownloadItemInfo item = Get(id);
+                DownloadItemInfo item;
+                if (!Items.TryGetValue(id, out item))
+                {
+                    return;
+                }
                 item.AllowUserList.Remove(_userId);
                 if (item.AllowUserList.Count == 0)
                 {
