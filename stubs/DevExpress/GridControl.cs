@@ -197,6 +197,21 @@ namespace DevExpress.XtraGrid
             }
         }
 
+        // A right press on a selected row keeps the selection, as in the grid this stands in for;
+        // the context menu still opens.
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+            {
+                int row = HitTest(e.X, e.Y).RowIndex;
+                if (row >= 0 && Rows[row].Selected)
+                {
+                    return;
+                }
+            }
+            base.OnMouseDown(e);
+        }
+
         protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             base.OnCellPainting(e);
