@@ -85,15 +85,14 @@ namespace MamClient2.DownloadStation
         }
 
         /// <summary>
-        /// Trim strips invalid path characters only from the two ends of the name, not from the
-        /// middle. Example: matId 7 with no parent gives "(7)-name"; attachment 7 of parent 3 gives
-        /// "(3)-附件7-name".
+        /// Each character that is not valid in a file name becomes '_'. Example: matId 7 with no
+        /// parent gives "(7)-name"; attachment 7 of parent 3 gives "(3)-附件7-name".
         /// </summary>
         private string createLocalFileName(int parentMatId)
         {
             // _matId and _matName must be set before this call, which both constructors do.
-            if (parentMatId == 0) return string.Format("({0})-{1}", _matId, _matName.Trim(Path.GetInvalidPathChars()));
-            return string.Format("({0})-附件{1}-{2}", parentMatId, _matId, _matName.Trim(Path.GetInvalidPathChars()));
+            if (parentMatId == 0) return string.Format("({0})-{1}", _matId, string.Join("_", _matName.Split(Path.GetInvalidFileNameChars())));
+            return string.Format("({0})-附件{1}-{2}", parentMatId, _matId, string.Join("_", _matName.Split(Path.GetInvalidFileNameChars())));
         }
 
         /// <summary>
@@ -489,6 +488,7 @@ namespace MamClient2.DownloadStation
                 // Encoding counts as removable only while no encoder has claimed the item, which
                 // is shown by an empty EncoderName.
                 return _serverItem == null || _serverItem.State == DownloadItemState.Preparing ||
+                       _serverItem.State == DownloadItemState.Waiting ||
                        _serverItem.State == DownloadItemState.EncodeError || 
                        (_serverItem.State == DownloadItemState.Encoding && String.IsNullOrEmpty(_serverItem.EncoderName));
             }

@@ -136,9 +136,13 @@ namespace MamClient2.DownloadStation {
 			get {
 				List<ClientDownloadItem> result = new List<ClientDownloadItem>();
 				// Grid row handles follow the grouped, sorted display order, so each is mapped
-				// back to its data source index before reading the bound list.
+				// back to its data source index before reading the bound list; a selected group
+				// row maps to no index and holds no item.
 				foreach(int rowHandle in gridView1.GetSelectedRows()) {
 					int idx = gridView1.GetDataSourceRowIndex(rowHandle);
+					if (idx < 0) {
+						continue;
+					}
 					result.Add(downloadItemBindSrc.List[idx] as ClientDownloadItem);
 				}
 

@@ -378,7 +378,7 @@ namespace MamClient2.DownloadStation
                     IDownloadItemInfo info;
                     try
                     {
-                        if (item.CanRemoveServerItem)
+                        if (item.ShareToOther == false && item.CanRemoveServerItem)
                         {
                             _downloadMgr.RemoveDownloadItem(item.Id);
                             // The server may keep the item after a remove. If it is gone it leaves
@@ -456,23 +456,25 @@ namespace MamClient2.DownloadStation
                 return;
             }
 
-            FolderBrowserDialog dialog = new FolderBrowserDialog();
-            // The dialog starts at the first selected item's folder.
-            dialog.SelectedPath = selItems[0].LocalFolder;
-            if (dialog.ShowDialog() != DialogResult.OK)
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
             {
-                return;
-            }
-            // The chosen folder becomes the default for items created later, even when none of the
-            // selected items accept it.
-            _downloadSvc.StoreFolder = dialog.SelectedPath;
-
-            foreach (ClientDownloadItem item in selItems)
-            {
-                if(item.CanSetDefaultDownloadLocalFolder)
+                // The dialog starts at the first selected item's folder.
+                dialog.SelectedPath = selItems[0].LocalFolder;
+                if (dialog.ShowDialog() != DialogResult.OK)
                 {
-                    item.LocalFolder = dialog.SelectedPath;
-                    View.UpdateItem(item.Id);
+                    return;
+                }
+                // The chosen folder becomes the default for items created later, even when none of
+                // the selected items accept it.
+                _downloadSvc.StoreFolder = dialog.SelectedPath;
+
+                foreach (ClientDownloadItem item in selItems)
+                {
+                    if(item.CanSetDefaultDownloadLocalFolder)
+                    {
+                        item.LocalFolder = dialog.SelectedPath;
+                        View.UpdateItem(item.Id);
+                    }
                 }
             }
             SetCommandStatus();

@@ -13,10 +13,10 @@ namespace MamClient2.Tests
     /// </summary>
     public class ClientDownloadItemTests
     {
-        private static ClientDownloadItem Item(DownloadItemInfo info = null, int parent = 0)
+        private static ClientDownloadItem Item(DownloadItemInfo info = null, int parent = 0, string name = "name")
         {
             GlobalInfos.CurrentUserId = 1;
-            Material mat = new Material { Id = 7, ParentMatId = parent, Name = "name", Type = MaterialType.HDV };
+            Material mat = new Material { Id = 7, ParentMatId = parent, Name = name, Type = MaterialType.HDV };
             ClientDownloadItem item = new ClientDownloadItem(mat, "/tmp", true);
             item.SetBy(info);
             return item;
@@ -32,11 +32,12 @@ namespace MamClient2.Tests
         }
 
         [Theory]
-        [InlineData(0, "(7)-name")]
-        [InlineData(3, "(3)-附件7-name")]
-        public void FileName_NamesTheMaterialAndItsParent(int parent, string fileName)
+        [InlineData(0, "name", "(7)-name")]
+        [InlineData(3, "name", "(3)-附件7-name")]
+        [InlineData(0, "城市/夜景", "(7)-城市_夜景")]
+        public void FileName_NamesTheMaterialAndItsParent(int parent, string name, string fileName)
         {
-            Assert.Equal(fileName, Item(null, parent).FileName);
+            Assert.Equal(fileName, Item(null, parent, name).FileName);
         }
 
         [Theory]
@@ -99,8 +100,9 @@ namespace MamClient2.Tests
         }
 
         [Fact]
-        public void EncodingItem_IsRemovableOnlyUntilAnEncoderTakesIt()
+        public void ServerItem_IsRemovableOnlyUntilAnEncoderTakesIt()
         {
+            Assert.True(Item(Info(DownloadItemState.Waiting)).CanRemoveServerItem);
             DownloadItemInfo info = Info(DownloadItemState.Encoding);
             Assert.True(Item(info).CanRemoveServerItem);
             info.EncoderName = "encoder1";

@@ -13,9 +13,9 @@ namespace MamClient2.Tests
 {
     /// <summary>
     /// The download thread's paths that a live server does not easily take: a refusal at the
-    /// start and a disable while the file streams.
+    /// start, a disable while the file streams and a server that goes away.
     /// </summary>
-    public class DownloadThreadTests : IItemProvider, IFileDownloadTransService, IClientEntrance
+    public class DownloadThreadTests : IItemProvider, IFileDownloadTransService, IClientEntrance, IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "thread-" + Guid.NewGuid().ToString("N"));
         private readonly List<WorkState> _stops = new List<WorkState>();
@@ -23,6 +23,8 @@ namespace MamClient2.Tests
         private bool _given;
         private int _blocks;
         private Exception _refusal;
+        private Exception _lost;
+        private int _lostAtBlock;
 
         private void Run()
         {
@@ -61,6 +63,26 @@ namespace MamClient2.Tests
             Assert.Empty(Directory.GetFiles(_folder));
         }
 
+        [Theory]
+        [InlineData(2)]
+        [InlineData(0)]
+        public void LostServer_DuringARead_OrAfterTheLastBlock_MarksTheItem(int lostAtBlock)
+        {
+            _lost = new InvalidOperationException("连接断开");
+            _lostAtBlock = lostAtBlock;
+            Run();
+            Assert.Equal(LocalDownloadState.Error, _item.LocalState);
+            Assert.Equal("连接断开", _item.ErrMsg);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(_folder))
+            {
+                Directory.Delete(_folder, true);
+            }
+        }
+
         ClientDownloadItem IItemProvider.Next()
         {
             bool first = !_given;
@@ -84,7 +106,11 @@ namespace MamClient2.Tests
 
         byte[] IFileDownloadTransService.Download(string sessionId, int count)
         {
-            if (++_blocks == 2)
+            if (++_blocks == _lostAtBlock)
+            {
+                throw _lost;
+            }
+            if (_blocks == 2 && _lost == null)
             {
                 _item.DisableLocalDownload();
             }
@@ -93,6 +119,10 @@ namespace MamClient2.Tests
 
         void IFileDownloadTransService.Stop(string sessionId, WorkState state)
         {
+            if (_lost != null)
+            {
+                throw _lost;
+            }
             _stops.Add(state);
         }
 

@@ -268,6 +268,11 @@ namespace MamClient2.Tests
                 ClientDownloadItem shared = station.List.AllItems.Single();
                 station.SelectAllItems();
                 Assert.Equal(CommandStatus.Disabled, Status(station, "RemoveDownloadItem"));
+                station.Add("AddTodownload", 2);
+                station.SelectAllItems();
+                station.Execute("RemoveDownloadItem");
+                Assert.Same(shared, station.List.AllItems.Single());
+                station.SelectAllItems();
                 station.Execute("DeleteDownloadItem");
                 Assert.Empty(station.List.AllItems);
                 Assert.Null(DownloadManager.Find(shared.Id));
@@ -381,6 +386,8 @@ namespace MamClient2.Tests
                 grid.ClearSelection();
                 grid.Rows[1].Selected = true;
                 Assert.Equal(1, station.List.SelectedDownloadItems.Single().MatId);
+                station.SelectAllItems();
+                Assert.Equal(new[] { 1, 2 }, station.List.SelectedDownloadItems.Select(i => i.MatId).OrderBy(i => i));
             }
         }
     }

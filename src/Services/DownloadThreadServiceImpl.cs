@@ -131,10 +131,16 @@ namespace MamClient2.DownloadStation.Services
             catch (Exception ex)
             {
                 // The session is stopped only if StartDownload returned one. A failure before that
-                // only marks the item.
+                // only marks the item, and so does a stop that fails because the server is gone.
                 if (sessionId != null)
                 {
-                    _downloadMatService.Stop(sessionId, WorkState.Fail);
+                    try
+                    {
+                        _downloadMatService.Stop(sessionId, WorkState.Fail);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
                 item.ErrorDownload(ex.Message);
                 _itemProvider.ItemUpdated(item.Id);
@@ -145,17 +151,31 @@ namespace MamClient2.DownloadStation.Services
             if (_exit || item.LocalState == LocalDownloadState.None)
             {
                 File.Delete(localFile);
-                _downloadMatService.Stop(sessionId, WorkState.Fail);
+                try
+                {
+                    _downloadMatService.Stop(sessionId, WorkState.Fail);
+                }
+                catch (Exception)
+                {
+                }
                 item.CancelDownload();
                 _itemProvider.ItemUpdated(item.Id);
                 return;
             }
-            _downloadMatService.Stop(sessionId, WorkState.Success);
-            // The server item is removed after success. GetDownloadItem may then return null,
-            // which leaves the item as local-only.
-            _downloadMgr.RemoveDownloadItem(item.Id);
-            item.SetBy(_downloadMgr.GetDownloadItem(item.Id));
-            item.FinishDownload(localFile);
+            try
+            {
+                _downloadMatService.Stop(sessionId, WorkState.Success);
+                // The server item is removed after success. GetDownloadItem may then return null,
+                // which leaves the item as local-only.
+                _downloadMgr.RemoveDownloadItem(item.Id);
+                item.SetBy(_downloadMgr.GetDownloadItem(item.Id));
+                item.FinishDownload(localFile);
+            }
+            catch (Exception ex)
+            {
+                // The server could not take the finished download, so the item is not done.
+                item.ErrorDownload(ex.Message);
+            }
             _itemProvider.ItemUpdated(item.Id);
         }
 

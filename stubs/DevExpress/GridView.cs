@@ -212,6 +212,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         internal List<RowInfo> Rows { get; set; }
         internal List<int> Handles { get; set; }
 
+        // Selected group rows are handed back too, with their negative handle, as the grid does.
         public int[] GetSelectedRows()
         {
             List<int> result = new List<int>();
@@ -219,7 +220,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 foreach (int index in GridControl.SelectedRowIndexes())
                 {
-                    if (index < Rows.Count && Rows[index].Handle >= 0)
+                    if (index < Rows.Count)
                     {
                         result.Add(Rows[index].Handle);
                     }
