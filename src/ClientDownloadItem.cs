@@ -335,8 +335,7 @@ namespace MamClient2.DownloadStation
                     if (_serverItem.EncodeParam != null && _serverItem.EncodeParam.ContainerName == VSEncode.Container.ProcoderContainer.NameTag)
                     {
                         int idx = _serverItem.EncodeParam.VideoCodecName.LastIndexOf('.');
-                        string s = _serverItem.EncodeParam.VideoCodecName.Substring(idx + 1);
-                        return s;
+                        return _serverItem.EncodeParam.VideoCodecName.Substring(idx + 1);
                     }
                     return _serverItem.TargetMediaContainerName;
                 }

@@ -61,7 +61,7 @@ namespace MamClient2.DownloadStation {
 
 			// Without a server connection the share and format columns and delete-with-share have
 			// no meaning, so they are hidden.
-			if (((int)(_presenter.RunningParams & SupplyDownloadItemRunningFlags.NoMamServerConnect)) != 0) {
+			if ((_presenter.RunningParams & SupplyDownloadItemRunningFlags.NoMamServerConnect) != 0) {
 				colShareToOther.Visible = false;
 				colEncodeFormat.Visible = false;
 				deleteToolStripMenuItem.Visible = false;

@@ -13,7 +13,6 @@ using Mam;
 using Mam.Entity;
 using Mam.Server;
 using MamClient2.Infrastructure.Interface;
-using MamClient2.DownloadStation;
 using MamClient2.DownloadStation.Properties;
 
 namespace MamClient2.DownloadStation
@@ -390,7 +389,7 @@ namespace MamClient2.DownloadStation
                             }
                             else
                             {
-                                item.SetBy(_downloadMgr.GetDownloadItem(item.Id));
+                                item.SetBy(info);
                                 View.UpdateItem(item.Id);
                             }
                         }

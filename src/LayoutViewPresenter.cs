@@ -187,13 +187,13 @@ namespace MamClient2.DownloadStation
                             if (reader.Name == "MainFile")
                             {
                                 reader.Read();
-                                mainFile = reader.Value.ToString();
+                                mainFile = reader.Value;
                                 continue;
                             }
                             else if (reader.Name == "FileNumber")
                             {
                                 reader.Read();
-                                fileNumber = XmlConvert.ToInt32(reader.Value.ToString());
+                                fileNumber = XmlConvert.ToInt32(reader.Value);
                                 continue;
                             }
 
@@ -206,13 +206,13 @@ namespace MamClient2.DownloadStation
                                     if (reader.Name == file)
                                     {
                                         reader.Read();
-                                        listFiles.Add(reader.Value.ToString());
+                                        listFiles.Add(reader.Value);
                                         break;
                                     }
                                     else if (reader.Name == dir)
                                     {
                                         reader.Read();
-                                        listRootDirs.Add(reader.Value.ToString());
+                                        listRootDirs.Add(reader.Value);
                                         break;
                                     }
                                 }
@@ -243,7 +243,7 @@ namespace MamClient2.DownloadStation
 
         private void DownloadTapelessItems()
         {
-            System.Collections.Generic.List<ClientDownloadItem> dsItemList = new System.Collections.Generic.List<ClientDownloadItem>();
+            List<ClientDownloadItem> dsItemList = new List<ClientDownloadItem>();
             foreach (Mam.Entity.Material m in SelectedMatsOf(PartNames.DownloadableMats))
             {
                 dsItemList.Add(new ClientDownloadItem(m, this._downloadSvc.StoreFolder, false));
