@@ -35,8 +35,8 @@ namespace MamClient2.DownloadStation
 			IUserCanDoWhatService uc = this._rootWorkItem.Services.Get<IUserCanDoWhatService>();
 			if(!uc.Can(UserRights.DownloadStation))
 				return;
-        	ControlledWorkItem<ModuleController> _controlledWorkItem = _rootWorkItem.WorkItems.AddNew<ControlledWorkItem<ModuleController>>();
-			_controlledWorkItem.Controller.Run();
+        	ControlledWorkItem<ModuleController> controlledWorkItem = _rootWorkItem.WorkItems.AddNew<ControlledWorkItem<ModuleController>>();
+			controlledWorkItem.Controller.Run();
         }
     }
 }
