@@ -567,7 +567,7 @@ namespace MamClient2.DownloadStation
             if (WorkItem.Services.Get<IStatePersistenceService>().Contains(WorkItem.ID))
             {
                 List<ClientDownloadItem> itemList
-                    = WorkItem.State["DownloadItemDic" + GlobalInfos.CurrentUserId] as List<ClientDownloadItem>;
+                    = WorkItem.State[Constants.StateNames.DownloadItemDic + GlobalInfos.CurrentUserId] as List<ClientDownloadItem>;
                 if (itemList != null)
                 {
                     int clearDays = WorkItem.Services.Get<IOptionStoreService>().Options.AutoClearDownloadDays;
@@ -591,7 +591,7 @@ namespace MamClient2.DownloadStation
                     }
                 }
 
-                string folder = WorkItem.State["DownloadPath" + GlobalInfos.CurrentUserId] as string;
+                string folder = WorkItem.State[Constants.StateNames.DownloadPath + GlobalInfos.CurrentUserId] as string;
                 // A saved folder that no longer exists is ignored, and the service keeps its
                 // default.
                 if (folder != null && Directory.Exists(folder))
@@ -605,8 +605,8 @@ namespace MamClient2.DownloadStation
         {
             // The whole view list is stored as is, so ClientDownloadItem must be storable by the
             // state persistence service.
-            WorkItem.State["DownloadItemDic" + GlobalInfos.CurrentUserId] = View.AllItems;
-            WorkItem.State["DownloadPath" + GlobalInfos.CurrentUserId] = _downloadSvc.StoreFolder;
+            WorkItem.State[Constants.StateNames.DownloadItemDic + GlobalInfos.CurrentUserId] = View.AllItems;
+            WorkItem.State[Constants.StateNames.DownloadPath + GlobalInfos.CurrentUserId] = _downloadSvc.StoreFolder;
             WorkItem.Save();
         }
         #endregion

@@ -66,7 +66,7 @@ namespace MamClient2.DownloadStation
         /// </summary>
         private List<ClientDownloadItem> ItemList
         {
-            get { return WorkItem.State["SettingDownloadMaterial"] as List<ClientDownloadItem>; }
+            get { return WorkItem.State[Constants.StateNames.SettingDownloadMaterial] as List<ClientDownloadItem>; }
         }
 
         public bool ShowPlayer
@@ -129,14 +129,14 @@ namespace MamClient2.DownloadStation
             if (ShowPlayer)
             {
                 PlayerView pview = WorkItem.SmartParts.AddNew<PlayerView>(); 
-                WorkItem.Workspaces["DownloadSettingPlayerWorkspace"].Show(pview);
+                WorkItem.Workspaces[Constants.WorkspaceNames.DownloadSettingPlayerWorkspace].Show(pview);
                 // Announcing the material lets the player in this work item load it for preview.
                 FireMaterialSelected(new MamEventArgs<Material>(MatMgr.GetMaterial(ItemList[0].MatId)));
             }
             else
             {
                 MultiDownloadPlayerView pview = WorkItem.SmartParts.AddNew<MultiDownloadPlayerView>();
-                WorkItem.Workspaces["DownloadSettingPlayerWorkspace"].Show(pview); 
+                WorkItem.Workspaces[Constants.WorkspaceNames.DownloadSettingPlayerWorkspace].Show(pview); 
             }
         }
 

@@ -133,7 +133,7 @@ namespace MamClient2.DownloadStation
             if (dsItemList.Count > 0)
             {
                 ControlledWorkItem<DownloadSettingController> settingCmdItem = WorkItem.WorkItems.AddNew<ControlledWorkItem<DownloadSettingController>>();
-                settingCmdItem.State["SettingDownloadMaterial"] = dsItemList;
+                settingCmdItem.State[Constants.StateNames.SettingDownloadMaterial] = dsItemList;
                 settingCmdItem.Controller.Run();
                 settingCmdItem.Terminate();
 
@@ -261,7 +261,7 @@ namespace MamClient2.DownloadStation
             if (dsItemList.Count > 0)
             {
                 ControlledWorkItem<DownloadSettingController> settingCmdItem = WorkItem.WorkItems.AddNew<ControlledWorkItem<DownloadSettingController>>();
-                settingCmdItem.State["SettingDownloadMaterial"] = dsItemList;
+                settingCmdItem.State[Constants.StateNames.SettingDownloadMaterial] = dsItemList;
                 settingCmdItem.Controller.Run();
                 settingCmdItem.Terminate();
 
