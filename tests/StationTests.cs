@@ -14,7 +14,7 @@ using Xunit;
 namespace MamClient2.Tests
 {
     /// <summary>
-    /// The station's jobs, run through the shell as a user starts it.
+    /// What the station does, run through the shell as a user starts it.
     /// </summary>
     public class StationTests
     {
